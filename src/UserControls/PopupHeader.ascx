@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="UserControls_PopupHeader" %>
+<div class="PopupHeader"><%: Page.Title %></div>

@@ -1,0 +1,6 @@
+/// <summary>
+/// The popup's header bar: it shows the page's title.
+/// </summary>
+public partial class UserControls_PopupHeader : System.Web.UI.UserControl
+{
+}
