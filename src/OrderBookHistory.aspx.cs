@@ -330,10 +330,10 @@ public partial class OrderBookHistory : FT.BasePage
                 strScripDesc = e.Row.Cells[iSymboldx].Text.Trim();
                 strExpDate = e.Row.Cells[iSeriesdx].Text.Trim();
                 // The expiry text is upper-cased and has every space removed. A blank cell renders
-                // as "&nbsp;", so both that and the empty string are turned into "0" before being
-                // stored on the scrip.
+                // as "&nbsp;", "&NBSP;" once upper-cased, so both that and the empty string are
+                // turned into "0" before being stored on the scrip.
                 strDate = e.Row.Cells[iExpDatedx].Text.Trim().ToUpper().Replace(" ", "");
-                if (strDate == "&nbsp;" || strDate == "") strDate = "0";
+                if (strDate == "&NBSP;" || strDate == "") strDate = "0";
 
                 // The strike price is scaled up by the same divisor that is used below for price
                 // and trigger price. For exchange code 2049 the strike multiplier is 100, while
