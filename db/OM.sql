@@ -1,0 +1,43 @@
+-- Order management: the order book history, one row per order, written by the order-management
+-- system. Times are seconds from 1 January 1980 00:00; prices are integers in the segment's
+-- smallest unit (paise: divided by 100, or 10000 for currency options, 10000000 for segments
+-- 2048 and 2049); the strike is in price units. ExchangeCode is the mapped segment id.
+CREATE TABLE OrderBookHistory (
+    UserId INTEGER NOT NULL,
+    GroupId INTEGER NOT NULL,
+    UserCode TEXT NOT NULL,
+    SmartOrderID INTEGER NOT NULL DEFAULT 0,
+    AccountCode TEXT NOT NULL,
+    ExchangeCode INTEGER NOT NULL,
+    Symbol TEXT NOT NULL,
+    Series TEXT NOT NULL DEFAULT '',
+    ExpDate TEXT NOT NULL DEFAULT '',
+    StrikePrice REAL NOT NULL DEFAULT 0,
+    OptionType TEXT NOT NULL DEFAULT '',
+    InstrumentName TEXT NOT NULL DEFAULT '',
+    Token INTEGER NOT NULL,
+    OrderType INTEGER NOT NULL,
+    BuySell INTEGER NOT NULL,
+    PendingQty INTEGER NOT NULL,
+    Price INTEGER NOT NULL,
+    Spread INTEGER NOT NULL DEFAULT 0,
+    TotalQty INTEGER NOT NULL,
+    Misc INTEGER NOT NULL DEFAULT 0,
+    ExchangeOrderNo TEXT NOT NULL DEFAULT '',
+    Status INTEGER NOT NULL,
+    DiscQty INTEGER NOT NULL DEFAULT 0,
+    GoodTillDate INTEGER NOT NULL DEFAULT 0,
+    TriggerPrice INTEGER NOT NULL DEFAULT 0,
+    TransactionTime INTEGER NOT NULL,
+    Reason TEXT NOT NULL DEFAULT '',
+    ProductType INTEGER NOT NULL,
+    AMOID TEXT NOT NULL DEFAULT '',
+    Market INTEGER NOT NULL DEFAULT 0,
+    Settlor TEXT NOT NULL DEFAULT '',
+    IOC INTEGER NOT NULL DEFAULT 0,
+    GTC INTEGER NOT NULL DEFAULT 0,
+    Day INTEGER NOT NULL DEFAULT 1,
+    Remarks TEXT NOT NULL,
+    OrderTime INTEGER NOT NULL,
+    FillOrKill INTEGER NOT NULL DEFAULT 0
+);
