@@ -336,11 +336,10 @@ public partial class OrderBookHistory : FT.BasePage
                 if (strDate == "&NBSP;" || strDate == "") strDate = "0";
 
                 // The strike price is scaled up by the same divisor that is used below for price
-                // and trigger price. For exchange code 2049 the strike multiplier is 100, while
-                // the price divisor for 2049 is 10000000.
+                // and trigger price.
                 if (intExch == 1024 && e.Row.Cells[iInstNamedx].Text.Trim() == "OPTCUR")
                     dblPriceDiv = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 10000;
-                else if (intExch == 2048)
+                else if (intExch == 2048 || intExch == 2049)
                     dblPriceDiv = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 10000000;
                 else
                     dblPriceDiv = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 100;

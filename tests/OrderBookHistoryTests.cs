@@ -127,7 +127,7 @@ public class OrderBookHistoryTests(Site site)
         Assert.Equal("DELIVERY", orders["RELIANCE EQ"]["Product Type"]);
         Assert.Equal("2450.50", orders["RELIANCE EQ"]["Price"]);
         Assert.Equal("12.3457", orders["P_CF 05JAN2027"]["Price"]);
-        Assert.Equal("12.35", orders["P_2049 EQ"]["Price"]);
+        Assert.Equal("12.35", orders["P_2049 20JAN2027 CE 4500.00"]["Price"]);
         Assert.Equal("82.5000", orders["USDINR 28DEC2026 CE 82.25"]["Price"]);
     }
 

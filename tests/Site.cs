@@ -64,7 +64,7 @@ public sealed class Site : IDisposable
             + Order("V_GTDGTC", exch: 8, day: 0, gtc: 1, goodTill: 1) + Order("V_EOSESS", exch: 8, day: 0) + Order("V_FOK", ioc: 1, day: 0, fok: 1)
             + Order("P_MARGIN", exch: 512) + Order("P_INTRADAY", exch: 1024, inst: "FUTCUR", expiry: "28 dec 2026")
             + Order("P_M", exch: 536870912) + Order("P_CF", exch: 2048, product: 2, inst: "FUTCOM", expiry: "05JAN2027", price: 123456789)
-            + Order("P_AMO", product: 9) + Order("P_2049", exch: 2049, price: 123456789)
+            + Order("P_AMO", product: 9) + Order("P_2049", exch: 2049, inst: "OPTFUT", expiry: "20JAN2027", strike: 4500, option: "CE", price: 123456789)
             + Order("USDINR", exch: 1024, inst: "OPTCUR", expiry: "28 dec 2026", strike: 82.25, option: "CE", orderType: 2, price: 825000)
             + Order("O_RLMKT", market: 1) + Order("O_SLMKT", orderType: 2, market: 1) + Order("O_CODES", status: 1234, origins: "LID");
     }

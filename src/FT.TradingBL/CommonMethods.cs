@@ -131,7 +131,7 @@ namespace FT.TradingBL
                         double dblMultiplier = 100;
                         if (intMappedSegmentId == 1024 && objScrip.InstrumentName == "OPTCUR")
                             dblMultiplier = 10000;
-                        else if (intMappedSegmentId == 2048)
+                        else if (intMappedSegmentId == 2048 || intMappedSegmentId == 2049)
                             dblMultiplier = 10000000;
                         strScripDesc += " " + objScrip.OptionType + " " + (Convert.ToDouble(objScrip.StrikePrice) / dblMultiplier).ToString("F2");
                     }
