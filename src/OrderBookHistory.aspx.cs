@@ -61,14 +61,14 @@ public partial class OrderBookHistory : FT.BasePage
     private int iAMOIDdx = -1;
     private int iInitiatedFromdx = -1;
     private int iModifiedFromdx = -1;
-    private int iOrderFrom = -1;
+    private int iOrderFromdx = -1;
     private int iMarketdx = -1;
     private int iSettlordx = -1;
     private int iIOCdx = -1;
     private int iGTCdx = -1;
     private int iDaydx = -1;
     private int iRemarksdx = -1;
-    private int iTimeStamp = -1;
+    private int iOrderTimedx = -1;
     private int iFOKIdx = -1;
     protected string strDate = "";
    
@@ -166,12 +166,12 @@ public partial class OrderBookHistory : FT.BasePage
     {
         try
         {
-            double dblPrice = 0, dblPriceDiv = 0, dblTPrice = 0, dblTPriceDiv = 0;
+            double dblPrice = 0, dblStrikePrice = 0, dblTPrice = 0, dblTPriceDiv = 0;
             string strClientOrderDate = string.Empty, strClientOrderNo = string.Empty;
-            string strDate = string.Empty, strExpDate = string.Empty;
+            string strDate = string.Empty, strSeries = string.Empty;
             string strValidity = string.Empty, strTransTime = string.Empty, strProductType = string.Empty;
             string strOptType = string.Empty, strInstrumentName = string.Empty;
-            string strTemp = string.Empty, strScripDesc = string.Empty, strRemarks = string.Empty;
+            string strTemp = string.Empty, strSymbol = string.Empty, strRemarks = string.Empty;
             string strToken = "";
             int intExch = 0;
             if (e.Row.RowType == DataControlRowType.Header)
@@ -241,7 +241,7 @@ public partial class OrderBookHistory : FT.BasePage
                     else if (e.Row.Cells[i].Text == "Modified From")
                         iModifiedFromdx = i;
                     else if (e.Row.Cells[i].Text == "Order From")
-                        iOrderFrom = i;
+                        iOrderFromdx = i;
                     else if (e.Row.Cells[i].Text == "nMarket")
                         iMarketdx = i;
                     else if (e.Row.Cells[i].Text == "Settlor")
@@ -255,7 +255,7 @@ public partial class OrderBookHistory : FT.BasePage
                     else if (e.Row.Cells[i].Text == "sRemarks")
                         iRemarksdx = i;
                     else if (e.Row.Cells[i].Text == "OrderTime")
-                        iTimeStamp = i;
+                        iOrderTimedx = i;
                     else if (e.Row.Cells[i].Text == "FillOrKill")
                         iFOKIdx = i;
 
@@ -281,13 +281,13 @@ public partial class OrderBookHistory : FT.BasePage
                     e.Row.Cells[iDaydx].Style.Add("display", "none");
                     e.Row.Cells[iRemarksdx].Style.Add("display", "none");
                     e.Row.Cells[iAMOIDdx].Style.Add("display", "none");
-                    e.Row.Cells[iTimeStamp].Style.Add("display", "none");
+                    e.Row.Cells[iOrderTimedx].Style.Add("display", "none");
                     e.Row.Cells[iFOKIdx].Style.Add("display", "none");
 
                     if (ConfigManager.CONST_SOR_ALLOWED == "OFF")
                     {
                         e.Row.Cells[iSORIDdx].Style.Add("display", "none");
-                        e.Row.Cells[iOrderFrom].Style.Add("display", "none");
+                        e.Row.Cells[iOrderFromdx].Style.Add("display", "none");
                     }
                 }
                 else
@@ -309,13 +309,13 @@ public partial class OrderBookHistory : FT.BasePage
                     e.Row.Cells[iDaydx].Visible = false;
                     e.Row.Cells[iRemarksdx].Visible = false;
                     e.Row.Cells[iAMOIDdx].Visible = false;
-                    e.Row.Cells[iTimeStamp].Visible = false;
+                    e.Row.Cells[iOrderTimedx].Visible = false;
                     e.Row.Cells[iFOKIdx].Visible = false;
 
                     if (ConfigManager.CONST_SOR_ALLOWED == "OFF")
                     {
                         e.Row.Cells[iSORIDdx].Visible = false;
-                        e.Row.Cells[iOrderFrom].Visible = false;
+                        e.Row.Cells[iOrderFromdx].Visible = false;
                     }
                 }
             }
@@ -327,8 +327,8 @@ public partial class OrderBookHistory : FT.BasePage
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
                 intExch = Convert.ToInt32(e.Row.Cells[iExchdx].Text.Trim());
-                strScripDesc = e.Row.Cells[iSymboldx].Text.Trim();
-                strExpDate = e.Row.Cells[iSeriesdx].Text.Trim();
+                strSymbol = e.Row.Cells[iSymboldx].Text.Trim();
+                strSeries = e.Row.Cells[iSeriesdx].Text.Trim();
                 // The expiry text is upper-cased and has every space removed. A blank cell renders
                 // as "&nbsp;", "&NBSP;" once upper-cased, so both that and the empty string are
                 // turned into "0" before being stored on the scrip.
@@ -338,11 +338,11 @@ public partial class OrderBookHistory : FT.BasePage
                 // The strike price is scaled up by the same divisor that is used below for price
                 // and trigger price.
                 if (intExch == 1024 && e.Row.Cells[iInstNamedx].Text.Trim() == "OPTCUR")
-                    dblPriceDiv = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 10000;
+                    dblStrikePrice = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 10000;
                 else if (intExch == 2048 || intExch == 2049)
-                    dblPriceDiv = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 10000000;
+                    dblStrikePrice = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 10000000;
                 else
-                    dblPriceDiv = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 100;
+                    dblStrikePrice = Convert.ToDouble(e.Row.Cells[iStkPrdx].Text) * 100;
 
                 // This divisor turns the stored integer price into a display value. For example,
                 // 12345 / 100 gives 123.45 with F2 formatting, and 12345 / 10000 gives 1.2345 with
@@ -367,10 +367,10 @@ public partial class OrderBookHistory : FT.BasePage
                 objScrip.MarketSegmentId = CommonMethods.ConvertFromMappedSegmentIdToNormal(intExch);
                 objScrip.TokenNo = Convert.ToInt32(strToken);
                 objScrip.InstrumentName = strInstrumentName;
-                objScrip.Symbol = strScripDesc;
-                objScrip.Series = strExpDate;
+                objScrip.Symbol = strSymbol;
+                objScrip.Series = strSeries;
                 objScrip.ExpiryDate = strDate;
-                objScrip.StrikePrice = dblPriceDiv.ToString();
+                objScrip.StrikePrice = dblStrikePrice.ToString();
                 objScrip.OptionType = strOptType;
                 e.Row.Cells[iScripDescdx].Text = CommonMethods.FormatScripDesc(objScrip);
 
@@ -390,7 +390,7 @@ public partial class OrderBookHistory : FT.BasePage
                 // The client order number is the first ten characters of the account code cell
                 // followed by the order time formatted as ddMMyyyy. This requires the account code
                 // to be at least ten characters long.
-                strClientOrderDate = CommonMethods.ConvertToSORDate(Convert.ToDouble(e.Row.Cells[iTimeStamp].Text), "ddMMyyyy");
+                strClientOrderDate = CommonMethods.ConvertToSORDate(Convert.ToDouble(e.Row.Cells[iOrderTimedx].Text), "ddMMyyyy");
                 strClientOrderNo = e.Row.Cells[iAccountCodedx].Text.Substring(0, 10);
                 e.Row.Cells[iClientOrdNodx].Text = strClientOrderNo + strClientOrderDate;
 
@@ -440,7 +440,7 @@ public partial class OrderBookHistory : FT.BasePage
                 e.Row.Cells[iModifiedFromdx].Text = ReturnApptype(strRemarks.Substring(24, 1));
                 // The value set here is always replaced below by NORMAL or SOR, depending on the
                 // Smart OrderID cell.
-                e.Row.Cells[iOrderFrom].Text = ReturnApptype(strRemarks.Substring(22, 1));
+                e.Row.Cells[iOrderFromdx].Text = ReturnApptype(strRemarks.Substring(22, 1));
 
                 // An empty price cell is cleared rather than parsed. The decimal places depend on
                 // the same exchange and instrument test that chose the divisor.
@@ -493,9 +493,9 @@ public partial class OrderBookHistory : FT.BasePage
                 // The order source is decided from the raw Smart OrderID, so this must run before
                 // the "0" is blanked out just below.
                 if (e.Row.Cells[iSORIDdx].Text == "0")
-                    e.Row.Cells[iOrderFrom].Text = "NORMAL";
+                    e.Row.Cells[iOrderFromdx].Text = "NORMAL";
                 else
-                    e.Row.Cells[iOrderFrom].Text = "SOR";
+                    e.Row.Cells[iOrderFromdx].Text = "SOR";
 
                 if (e.Row.Cells[iSORIDdx].Text == "0")
                     e.Row.Cells[iSORIDdx].Text = "";
@@ -524,7 +524,7 @@ public partial class OrderBookHistory : FT.BasePage
                     e.Row.Cells[iDaydx].Style.Add("display", "none");
                     e.Row.Cells[iRemarksdx].Style.Add("display", "none");
                     e.Row.Cells[iAMOIDdx].Style.Add("display", "none");
-                    e.Row.Cells[iTimeStamp].Style.Add("display", "none");
+                    e.Row.Cells[iOrderTimedx].Style.Add("display", "none");
                     // On screen the FillOrKill data cell is removed entirely, while its header
                     // cell is only hidden with CSS.
                     e.Row.Cells[iFOKIdx].Visible = false;
@@ -532,7 +532,7 @@ public partial class OrderBookHistory : FT.BasePage
                     if (ConfigManager.CONST_SOR_ALLOWED == "OFF")
                     {
                         e.Row.Cells[iSORIDdx].Style.Add("display", "none");
-                        e.Row.Cells[iOrderFrom].Style.Add("display", "none");
+                        e.Row.Cells[iOrderFromdx].Style.Add("display", "none");
                     }
                 }
                 else
@@ -553,13 +553,13 @@ public partial class OrderBookHistory : FT.BasePage
                     e.Row.Cells[iDaydx].Visible = false;
                     e.Row.Cells[iRemarksdx].Visible = false;
                     e.Row.Cells[iAMOIDdx].Visible = false;
-                    e.Row.Cells[iTimeStamp].Visible = false;
+                    e.Row.Cells[iOrderTimedx].Visible = false;
                     e.Row.Cells[iFOKIdx].Visible = false;
 
                     if (ConfigManager.CONST_SOR_ALLOWED == "OFF")
                     {
                         e.Row.Cells[iSORIDdx].Visible = false;
-                        e.Row.Cells[iOrderFrom].Visible = false;
+                        e.Row.Cells[iOrderFromdx].Visible = false;
                     }
                 }
             }
@@ -585,12 +585,12 @@ public partial class OrderBookHistory : FT.BasePage
                     e.Row.Cells[iDaydx].Style.Add("display", "none");
                     e.Row.Cells[iRemarksdx].Style.Add("display", "none");
                     e.Row.Cells[iAMOIDdx].Style.Add("display", "none");
-                    e.Row.Cells[iTimeStamp].Style.Add("display", "none");
+                    e.Row.Cells[iOrderTimedx].Style.Add("display", "none");
 
                     if (ConfigManager.CONST_SOR_ALLOWED == "OFF")
                     {
                         e.Row.Cells[iSORIDdx].Style.Add("display", "none");
-                        e.Row.Cells[iOrderFrom].Style.Add("display", "none");
+                        e.Row.Cells[iOrderFromdx].Style.Add("display", "none");
                     }
                 }
                 else
@@ -611,12 +611,12 @@ public partial class OrderBookHistory : FT.BasePage
                     e.Row.Cells[iDaydx].Visible = false;
                     e.Row.Cells[iRemarksdx].Visible = false;
                     e.Row.Cells[iAMOIDdx].Visible = false;
-                    e.Row.Cells[iTimeStamp].Visible = false;
+                    e.Row.Cells[iOrderTimedx].Visible = false;
 
                     if (ConfigManager.CONST_SOR_ALLOWED == "OFF")
                     {
                         e.Row.Cells[iSORIDdx].Visible = false;
-                        e.Row.Cells[iOrderFrom].Visible = false;
+                        e.Row.Cells[iOrderFromdx].Visible = false;
                     }
                 }
             }
@@ -796,13 +796,13 @@ public partial class OrderBookHistory : FT.BasePage
             FTReportGridUC1.GridPaging = false;
             FTReportGridUC1.ExcelClick = true;
             FTReportGridUC1.BorderWidth = 1;
-            DataTable ds = BindOrderBookHistory();
-            FTReportGridUC1.BindReportGrid(ds);  //for removal of paging in excel.
+            DataTable dt = BindOrderBookHistory();
+            FTReportGridUC1.BindReportGrid(dt);  //for removal of paging in excel.
             StringWriter stringWrite = new StringWriter();
             HtmlTextWriter htmlWrite = new HtmlTextWriter(stringWrite);
             FTReportGridUC1.ReportGrid.RenderControl(htmlWrite);
             FTReportGridUC1.GridPaging = true;
-            FTReportGridUC1.ExportReportGrid(stringWrite, ds, "OrderBookHistory");
+            FTReportGridUC1.ExportReportGrid(stringWrite, dt, "OrderBookHistory");
         }
         catch (Exception)
         {
@@ -841,7 +841,7 @@ public partial class OrderBookHistory : FT.BasePage
             strFromDate = arrFDate[1].PadLeft(2, '0') + "/" + arrFDate[0].PadLeft(2, '0') + "/" + arrFDate[2];
 
             System.DateTime FromDate = new System.DateTime(Convert.ToInt32(arrFDate[2]), Convert.ToInt32(arrFDate[1]), Convert.ToInt32(arrFDate[0]));
-            string intFromDateTime = CommonMethods.ConvertToSecondswithTime(FromDate);            
+            string strFromDateTime = CommonMethods.ConvertToSecondswithTime(FromDate);            
 
             string strToDate = txtToDate.Value.Replace('-', '/').Trim();
             string[] arrTDate = strToDate.Split('/');
@@ -850,7 +850,7 @@ public partial class OrderBookHistory : FT.BasePage
             System.DateTime ToDate = System.DateTime.Now;
             // The To time in seconds is truncated to a whole number so that it can be passed as an
             // integer.
-            string intToDateTime = Convert.ToString(Convert.ToInt32(Convert.ToDouble(CommonMethods.ConvertToSecondswithTime(ToDate))));
+            string strToDateTime = Convert.ToString(Convert.ToInt32(Convert.ToDouble(CommonMethods.ConvertToSecondswithTime(ToDate))));
 
             string strSymbol = string.Empty;
             if (txtSymbol.Text.Length > 0)
@@ -863,7 +863,7 @@ public partial class OrderBookHistory : FT.BasePage
             else strSOR = "0";
             string strExchange = cmbExchange.SelectedItem.Value;
             string strProductType = cmbProductType.SelectedItem.Value;
-            dt = Reports.GetOrderBookHistory(objUser.UserInfo.OMConString, Convert.ToInt32(intFromDateTime), Convert.ToInt32(intToDateTime), objUser.UserId, objUser.GroupId, objUser.UserCode, strSymbol, strProductType, strExchange, strSOR);
+            dt = Reports.GetOrderBookHistory(objUser.UserInfo.OMConString, Convert.ToInt32(strFromDateTime), Convert.ToInt32(strToDateTime), objUser.UserId, objUser.GroupId, objUser.UserCode, strSymbol, strProductType, strExchange, strSOR);
         }
         catch (Exception ex)
         {
