@@ -83,7 +83,7 @@ public partial class OrderBookHistory : FT.BasePage
         {
             // The hidden field holds the configured history length plus one. For example, a
             // setting of 30 gives "31". The value must fit in a 16-bit integer.
-            hdnOrderBookHistoryDays.Value = (Convert.ToInt16(Convert.ToString(ConfigManager.ORDERBOOKHISTORY_DAYS)) + 1).ToString();
+            hdnOrderBookHistoryDays.Value = (Convert.ToInt16(ConfigManager.ORDERBOOKHISTORY_DAYS) + 1).ToString();
             // These handlers are attached on every request, including postbacks, because the grid
             // events are raised after Page_Load.
             this.FTReportGridUC1.gvPageEvent += new EventHandler<GridViewPageEventArgs>(FTReportGridUC1_gvPageEvent);
@@ -169,9 +169,8 @@ public partial class OrderBookHistory : FT.BasePage
             double dblPrice = 0, dblStrikePrice = 0, dblTPrice = 0, dblTPriceDiv = 0;
             string strClientOrderDate = string.Empty, strClientOrderNo = string.Empty;
             string strDate = string.Empty, strSeries = string.Empty;
-            string strValidity = string.Empty, strTransTime = string.Empty, strProductType = string.Empty;
             string strOptType = string.Empty, strInstrumentName = string.Empty;
-            string strTemp = string.Empty, strSymbol = string.Empty, strRemarks = string.Empty;
+            string strSymbol = string.Empty, strRemarks = string.Empty;
             string strToken = "";
             int intExch = 0;
             if (e.Row.RowType == DataControlRowType.Header)
@@ -259,8 +258,7 @@ public partial class OrderBookHistory : FT.BasePage
                     else if (e.Row.Cells[i].Text == "FillOrKill")
                         iFOKIdx = i;
 
-                    String strHeaderText = ResourceManager.GetCultureSpecificNames(e.Row.Cells[i].Text);
-                    e.Row.Cells[i].Text = strHeaderText;
+                    e.Row.Cells[i].Text = ResourceManager.GetCultureSpecificNames(e.Row.Cells[i].Text);
                 }
 
                 if (!FTReportGridUC1.ExcelClick)
@@ -481,14 +479,11 @@ public partial class OrderBookHistory : FT.BasePage
                 // The good-till value is converted to a date even when it is "0". GetValidity uses
                 // that date only when the raw good-till value is not "0".
                 strDate = CommonMethods.FormatDate(Convert.ToDouble(e.Row.Cells[iGoodTillDaysdx].Text), "dd/MM/yyyy");
-                strValidity = GetValidity(e.Row.Cells[iIOCdx].Text.ToString().Trim(), e.Row.Cells[iGoodTillDaysdx].Text.ToString().Trim(), strDate, e.Row.Cells[iGTCdx].Text.ToString().Trim(), e.Row.Cells[iDaydx].Text.ToString(), Convert.ToString(intExch), e.Row.Cells[iFOKIdx].Text);
-                e.Row.Cells[iValiditydx].Text = strValidity;
+                e.Row.Cells[iValiditydx].Text = GetValidity(e.Row.Cells[iIOCdx].Text.Trim(), e.Row.Cells[iGoodTillDaysdx].Text.Trim(), strDate, e.Row.Cells[iGTCdx].Text.Trim(), e.Row.Cells[iDaydx].Text, Convert.ToString(intExch), e.Row.Cells[iFOKIdx].Text);
 
-                strTransTime = CommonMethods.ConvertToSORDate(Convert.ToDouble(e.Row.Cells[iTransactionTimedx].Text), "MM/dd/yyyy HH:mm:ss");
-                e.Row.Cells[iTransactionTimedx].Text = strTransTime;
+                e.Row.Cells[iTransactionTimedx].Text = CommonMethods.ConvertToSORDate(Convert.ToDouble(e.Row.Cells[iTransactionTimedx].Text), "MM/dd/yyyy HH:mm:ss");
 
-                strProductType = GetProductType(e.Row.Cells[iProductTypedx].Text, intExch);
-                e.Row.Cells[iProductTypedx].Text = strProductType;
+                e.Row.Cells[iProductTypedx].Text = GetProductType(e.Row.Cells[iProductTypedx].Text, intExch);
 
                 // The order source is decided from the raw Smart OrderID, so this must run before
                 // the "0" is blanked out just below.
@@ -500,8 +495,7 @@ public partial class OrderBookHistory : FT.BasePage
                 if (e.Row.Cells[iSORIDdx].Text == "0")
                     e.Row.Cells[iSORIDdx].Text = "";
 
-                string strStatus = GetSORBookStatus(e.Row.Cells[iStatusdx].Text.Trim());
-                e.Row.Cells[iStatusdx].Text = strStatus;
+                e.Row.Cells[iStatusdx].Text = GetSORBookStatus(e.Row.Cells[iStatusdx].Text.Trim());
 
                 // The same columns are hidden on header, data and footer rows so that the cells
                 // stay aligned. On screen they are hidden with CSS and so still render. For Excel
